@@ -29,6 +29,23 @@ namespace WallView
   
   private EyeMode   eye;
   
+  //
+  // The tile's bounds on the virtual display, split patchPerTile ways on each axis.
+  //
+  public ImageCache(ImageSource src, Rectangle tb, EyeMode e)
+  {
+   imageSource = src;
+   tileBounds  = tb;
+   eye         = e;
+   patchSize   = new Size((tb.Width+patchPerTile-1)/patchPerTile,
+                          (tb.Height+patchPerTile-1)/patchPerTile);
+
+   patch = NewPatches();
+   for (int i = 0; i < patch.GetLength(0) ; i++)
+       for (int j = 0; j < patch.GetLength(1) ; j++)
+           patch[i,j] = new ImagePatch(imageSource, patchSize);
+  }
+
   public Rectangle ScaledBounds
   {
    get

@@ -7,23 +7,6 @@ using System.Windows.Forms;
 
 namespace WallView
 {
-	public enum ImageSourceState
-	{
-		NoSource,
-		SourceButNoData,
-		Reading,
-		Building,
-		Ready
-	}
-
-	public enum ImageBitSize
-	{
-		Bit8,
-		Bit16,
-		Bit24,
-		Bit32
-	}
-
 	/// <summary>
 	/// One image file, read once on a background thread and kept as locked pixel data until Clear.
 	/// For a registered pair the file holds left and right halves side by side.

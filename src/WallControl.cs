@@ -89,7 +89,8 @@ namespace WallView
 			channelProps["port"] = 22898;
 			channelProps["bindTo"] = "127.0.0.1";
 			TcpChannel chan = new TcpChannel(channelProps, null, null);
-			ChannelServices.RegisterChannel(chan, true);
+			// Mono's TcpChannel can't be secured, so there it is registered unsecured.
+			ChannelServices.RegisterChannel(chan, Type.GetType("Mono.Runtime") == null);
 			// A singleton means every forwarded launch reaches the same WallProxy instance.
 			RemotingConfiguration.RegisterWellKnownServiceType(typeof(WallProxy), "WallView", WellKnownObjectMode.Singleton);
 		}
@@ -599,7 +600,7 @@ namespace WallView
 			{
 				// found an instance, call it via remoting
 				TcpChannel chan = new TcpChannel();
-				ChannelServices.RegisterChannel(chan, true);
+				ChannelServices.RegisterChannel(chan, Type.GetType("Mono.Runtime") == null);
 				// This URI must match the port and object name the constructor registers, or the
 				// second launch cannot reach the running copy.
 				WallProxy remote = (WallProxy)Activator.GetObject(typeof(WallProxy), "tcp://127.0.0.1:22898/WallView");
