@@ -33,6 +33,12 @@ namespace WallView
 
 		#region Constructor and Disposer
 
+		public ImagePanel()
+		{
+			InitializeComponent();
+			ImageSourceCallback = new EventHandler(OnImageSourceFinished);
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)

@@ -111,7 +111,8 @@ namespace WallView
 				bmp = new Bitmap(size.Width, size.Height, ImageSource.PreferredFormat);
 			}
 			// Copies the palette so indexed patches map to the source colours.
-			bmp.Palette = original.Palette;
+			if ((bmp.PixelFormat & PixelFormat.Indexed) != 0)
+				bmp.Palette = original.Palette;
 			return bmp;
 		}
 
@@ -478,6 +479,12 @@ namespace WallView
 				lock (typeof(ImageSource))
 				{
 					ReadImageFile();
+					// A file that could not be read leaves no image, and the tile says so.
+					if (original == null)
+					{
+						SendCallback(ImageSourceState.NoSource, fileName);
+						return;
+					}
 					BuildBits();
 				}
 				SendCallback(ImageSourceState.Ready, "");

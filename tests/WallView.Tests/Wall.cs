@@ -50,14 +50,28 @@ namespace WallView.Tests
 			return Path.Combine(Dir, name);
 		}
 
+		/// <summary>
+		/// Runs f on the UI thread. A message box that nobody answers fails the test with its text
+		/// and is closed, so the tests after it go on.
+		/// </summary>
 		public T Ui<T>(Func<T> f)
 		{
-			return (T)Main.Invoke(f);
+			if (!Main.InvokeRequired)
+				return f();
+			IAsyncResult r = Main.BeginInvoke(f);
+			if (!r.AsyncWaitHandle.WaitOne(30000))
+			{
+				var texts = new List<string>();
+				AnswerMessage(DialogResult.Cancel, texts);
+				r.AsyncWaitHandle.WaitOne(5000);
+				Assert.Fail("the UI thread did not answer: " + string.Join(", ", texts));
+			}
+			return (T)Main.EndInvoke(r);
 		}
 
 		public void Ui(Action a)
 		{
-			Main.Invoke(a);
+			Ui(() => { a(); return 0; });
 		}
 
 		/// <summary>Waits on the test's thread while the UI thread goes on.</summary>
@@ -90,8 +104,8 @@ namespace WallView.Tests
 		{
 			Answer(f => f.GetType().Name == "MessageBoxForm", f =>
 			{
-				texts.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
-				f.DialogResult = result;
+				texts.Add((string)Field(f, "msgbox_text"));
+				f.BeginInvoke((MethodInvoker)delegate { f.DialogResult = result; });
 			});
 		}
 
@@ -175,7 +189,8 @@ namespace WallView.Tests
 		/// <summary>Opens a data file as Open... does, once it is written.</summary>
 		public void OpenData(string fileName, string xml)
 		{
-			System.IO.File.WriteAllText(fileName, "<datacollection>" + xml + "</datacollection>");
+			// One element a line, as the program writes it.
+			System.IO.File.WriteAllText(fileName, ("<datacollection>" + xml + "</datacollection>").Replace("><", ">\n<"));
 			Ui(() =>
 			{
 				Main.DataFileName = fileName;
