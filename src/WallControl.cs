@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
+using System.Net.NetworkInformation;
 
 namespace WallView
 {
@@ -596,7 +597,10 @@ namespace WallView
 			// GetProcessesByName includes this process, so a count above one means another copy
 			// with the same process name is already running.
 			System.Diagnostics.Process[] running = System.Diagnostics.Process.GetProcessesByName(current.ProcessName);
-			if (running.Length > 1)
+			// Mono names other copies after the runtime (mono-sgen), so there a running copy is
+			// found by the remoting port that it listens on.
+			if (running.Length > 1 || (Type.GetType("Mono.Runtime") != null && Array.Exists(
+				IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(), ep => ep.Port == 22898)))
 			{
 				// found an instance, call it via remoting
 				TcpChannel chan = new TcpChannel();
@@ -1240,6 +1244,7 @@ namespace WallView
 			if (dc.ShowDialog(this) == DialogResult.OK)
 			{
 				SetVirtualDisplaySize(dc.displaySize);
+				SaveLayout();
 			}
 		}
 

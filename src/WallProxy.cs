@@ -5,7 +5,8 @@ namespace WallView
 {
 	/// <summary>
 	/// Remoting endpoint that passes file arguments to the running main control; ignored until it
-	/// exists.
+	/// exists. The call comes on a remoting thread, so the arguments are handed to the control's
+	/// own thread.
 	/// </summary>
 	public class WallProxy : MarshalByRefObject
 	{
@@ -15,7 +16,7 @@ namespace WallView
 		public void OpenFiles(string[] args)
 		{
 			if (WallControl.MainControl != null)
-				WallControl.MainControl.ParseArgs(args, true);
+				WallControl.MainControl.Invoke((MethodInvoker)delegate { WallControl.MainControl.ParseArgs(args, true); });
 		}
 	}
 }

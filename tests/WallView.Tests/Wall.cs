@@ -28,10 +28,20 @@ namespace WallView.Tests
 		{
 			Directory.CreateDirectory(Dir);
 			var ready = new ManualResetEvent(false);
+			Exception error = null;
 			var ui = new Thread(() =>
 			{
 				WallControl.Args = new[] { "-l", File("wall.gwl") };
-				Main = WallControl.MainControl = new WallControl();
+				try
+				{
+					Main = WallControl.MainControl = new WallControl();
+				}
+				catch (Exception e)
+				{
+					error = e;
+					ready.Set();
+					return;
+				}
 				Main.Load += delegate { ready.Set(); };
 				answerTimer = new System.Windows.Forms.Timer { Interval = 50 };
 				answerTimer.Tick += delegate { AnswerOpenForm(); };
@@ -42,6 +52,7 @@ namespace WallView.Tests
 			ui.IsBackground = true;
 			ui.Start();
 			Assert.True(ready.WaitOne(60000), "the main window did not load");
+			Assert.Null(error);
 			System.IO.File.Copy(File("wall.gwl"), File("default.gwl"));
 		}
 
@@ -105,18 +116,18 @@ namespace WallView.Tests
 			Answer(f => f.GetType().Name == "MessageBoxForm", f =>
 			{
 				texts.Add((string)Field(f, "msgbox_text"));
-				f.BeginInvoke((MethodInvoker)delegate { f.DialogResult = result; });
+				f.DialogResult = result;
 			});
 		}
 
-		/// <summary>Answers the next file dialog of the main window with a file name.</summary>
+		/// <summary>Answers the next showing of a file dialog of the main window by typing a file name.</summary>
 		public void AnswerFile(string dialogField, string fileName)
 		{
 			var dialog = (FileDialog)Field(Main, dialogField);
-			Answer(f => f.Visible && f.Text == dialog.Title || f.GetType().Name.Contains("FileDialog"), f =>
+			Answer(f => f == Field(dialog, "form"), f =>
 			{
-				dialog.FileName = fileName;
-				f.DialogResult = DialogResult.OK;
+				((ComboBox)Field(dialog, "fileNameComboBox")).Text = fileName;
+				Raise((Button)Field(dialog, "openSaveButton"), "OnClick", EventArgs.Empty);
 			});
 		}
 
@@ -130,10 +141,12 @@ namespace WallView.Tests
 			}
 			foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
 			{
-				if (f.Visible && next.Key(f))
+				// Only once the dialog's modal loop runs: a result set before it would be reset.
+				if (f.Visible && f.Modal && next.Key(f))
 				{
 					lock (answers) answers.Dequeue();
-					next.Value(f);
+					// Posted, not run inside the tick: a dialog that act opens would stop the timer.
+					f.BeginInvoke(next.Value, f);
 					return;
 				}
 			}
@@ -144,9 +157,15 @@ namespace WallView.Tests
 			get { lock (answers) return answers.Count == 0; }
 		}
 
+		/// <summary>A private field of o, declared by its class or a base class.</summary>
 		public static object Field(object o, string name)
 		{
-			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+			for (Type t = o.GetType(); ; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+				if (f != null)
+					return f.GetValue(o);
+			}
 		}
 
 		public static T Find<T>(Control root, string name) where T : Control
@@ -173,6 +192,12 @@ namespace WallView.Tests
 		public ListView List(string name)
 		{
 			return Find<ListView>(Main, name);
+		}
+
+		/// <summary>Brings a tab of the main window to the front, as a user does before using it.</summary>
+		public void ShowTab(string page)
+		{
+			Ui(() => Find<TabControl>(Main, "topTab").SelectedTab = Find<TabPage>(Main, page));
 		}
 
 		/// <summary>Puts back the two-tile stereo layout written at the start.</summary>
