@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -12,11 +11,6 @@ namespace WallView
 	{
 		private Rectangle limits = new Rectangle(0, 0, 100, 100);
 		private Rectangle section = Rectangle.Empty;
-
-		public RectSection()
-		{
-			SetStyle(ControlStyles.ResizeRedraw | ControlStyles.DoubleBuffer, true);
-		}
 
 		public Rectangle Limits
 		{

@@ -122,6 +122,24 @@ namespace WallView.Tests
 		}
 
 		[Fact]
+		public void RightEyeOffsetShiftsTheRightImageAndBothEyesShowOnlyTheOverlap()
+		{
+			wall.OpenData(wall.File("offset.gwd"), ImageSet("offset", Image("red.png", Color.Red, Color.Red),
+				Image("blue.png", Color.Blue, Color.Blue), false, "<imageRegistration><x>40</x><y>0</y></imageRegistration>"));
+			WaitForImage();
+			Tile[] tiles = wall.Tiles;
+			float mag = tiles[0].DataSet.ImageMag;
+			int left = (int)(tiles[0].VirtualDisplay.Width / 2 - 200 * mag), y = tiles[0].VirtualDisplay.Height / 2;
+
+			// Columns 0 to 40 of the left image have no right-eye partner: neither eye shows them.
+			Assert.True(Same(Color.Black, Pixel(tiles[0], left + (int)(20 * mag), y)));
+			Assert.True(Same(Color.Red, Pixel(tiles[0], left + (int)(60 * mag), y)));
+			Assert.True(Same(Color.Black, Pixel(tiles[1], left + (int)(20 * mag), y)));
+			Assert.True(Same(Color.Blue, Pixel(tiles[1], left + (int)(60 * mag), y)));
+			Assert.True(Same(Color.Blue, Pixel(tiles[1], left + (int)(390 * mag), y)));
+		}
+
+		[Fact]
 		public void KeysPanZoomAndGoHome()
 		{
 			ShowStereo();
