@@ -102,7 +102,7 @@ namespace AxCortonaVRMLClientLibrary
 				if (t[0] == '#' || t[0] == '"')
 					continue;
 				if (depth == 0 && t == "{" && type != null)
-					engine.RootNodes.Add(new VRMLNode(type, def == "DEF" ? name : ""), ref missing);
+					engine.RootNodes.Add(engine.CreateNode(type, def == "DEF" ? name : ""), ref missing);
 				if (t == "{" || t == "[")
 					depth++;
 				else if (t == "}" || t == "]")

@@ -50,12 +50,7 @@ namespace WallView.Tests
 
 		void WaitForImage()
 		{
-			wall.WaitFor(() => wall.Tiles.All(t => Field(Panel(t), "scaledImage") != null && t.DataSet.ImageHomeMag > 0), "the images");
-		}
-
-		static object Field(object o, string name)
-		{
-			return Wall.Field(o, name);
+			wall.WaitFor(() => wall.Tiles.All(t => Wall.Field(Panel(t), "scaledImage") != null && t.DataSet.ImageHomeMag > 0), "the images");
 		}
 
 		static ImagePanel Panel(Tile tile)
@@ -243,7 +238,7 @@ namespace WallView.Tests
 			string missing = wall.File("missing.png");
 			wall.OpenData(wall.File("missing.gwd"), ImageSet("missing", missing, missing, false));
 
-			wall.WaitFor(() => wall.Tiles.All(t => ((ImageSource)Field(Panel(t), "imageSrc")).State == ImageSourceState.NoSource), "no image");
+			wall.WaitFor(() => wall.Tiles.All(t => ((ImageSource)Wall.Field(Panel(t), "imageSrc")).State == ImageSourceState.NoSource), "no image");
 			Assert.StartsWith("Error reading image", Assert.Single(texts));
 			ShowStereo();
 		}
