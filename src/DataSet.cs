@@ -369,26 +369,26 @@ namespace WallView
             {
                 // Changed fires only once the whole element has been read, so tiles never see a
                 // half-loaded set.
-                if (xr.NodeType == XmlNodeType.EndElement && xr.LocalName == xmlTypeTag)
+                if (xr.MoveToContent() == XmlNodeType.EndElement && xr.LocalName == xmlTypeTag)
                 {
                     FireChanged(null, DataSetReason.Changed);
                     return true;
                 }
                 else if (xr.IsStartElement("name"))
                 {
-                    name = xr.ReadElementString();
+                    name = xr.ReadString();
                 }
                 else if (xr.IsStartElement("imageRegisteredPair"))
                 {
-                    imageRegisteredPair = XmlConvert.ToBoolean(xr.ReadElementString());
+                    imageRegisteredPair = XmlConvert.ToBoolean(xr.ReadString());
                 }
                 else if (xr.IsStartElement("imageLeft"))
                 {
-                    imageUrlLeft = xr.ReadElementString();
+                    imageUrlLeft = xr.ReadString();
                 }
                 else if (xr.IsStartElement("imageRight"))
                 {
-                    imageUrlRight = xr.ReadElementString();
+                    imageUrlRight = xr.ReadString();
                 }
                 else if (xr.IsStartElement("imageRegistration"))
                 {
@@ -398,11 +398,11 @@ namespace WallView
                 {
                     // Through the property so the exponent is recomputed; this also sets dirty, as
                     // do ImageHomeMag and ImageOffset.
-                    ImageMag = XmlConvert.ToSingle(xr.ReadElementString());
+                    ImageMag = XmlConvert.ToSingle(xr.ReadString());
                 }
                 else if (xr.IsStartElement("imageHomeMagnification"))
                 {
-                    ImageHomeMag = XmlConvert.ToSingle(xr.ReadElementString());
+                    ImageHomeMag = XmlConvert.ToSingle(xr.ReadString());
                 }
                 else if (xr.IsStartElement("imageOffset"))
                 {
@@ -410,24 +410,24 @@ namespace WallView
                 }
                 else if (xr.IsStartElement("vrml"))
                 {
-                    vrmlUrl = xr.ReadElementString();
+                    vrmlUrl = xr.ReadString();
                 }
                 else if (xr.IsStartElement("vrmlEyeSeparation"))
                 {
-                    vrmlEyeSeparation = XmlConvert.ToSingle(xr.ReadElementString());
+                    vrmlEyeSeparation = XmlConvert.ToSingle(xr.ReadString());
                 }
                 else if (xr.IsStartElement("movie"))
                 {
-                    movieUrl = xr.ReadElementString();
+                    movieUrl = xr.ReadString();
                 }
                 else if (xr.IsStartElement("html"))
                 {
-                    htmlUrl = xr.ReadElementString();
+                    htmlUrl = xr.ReadString();
                 }
                 else if (xr.IsStartElement("mode"))
                 {
                     // An unknown mode string leaves the mode as it was.
-                    switch (xr.ReadElementString())
+                    switch (xr.ReadString())
                     {
                         case "image":
                             mode = TileMode.Image;

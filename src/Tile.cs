@@ -146,17 +146,17 @@ namespace WallView
 
 			while (xr.Read())
 			{
-				if (xr.NodeType == XmlNodeType.EndElement && xr.LocalName == xmlTypeTag)
+				if (xr.MoveToContent() == XmlNodeType.EndElement && xr.LocalName == xmlTypeTag)
 				{
 					return true;
 				}
 				else if (xr.IsStartElement("name"))
 				{
-					Text = xr.ReadElementString();
+					Text = xr.ReadString();
 				}
 				else if (xr.IsStartElement("eye"))
 				{
-					eye = (EyeMode)Enum.Parse(typeof(EyeMode), xr.ReadElementString());
+					eye = (EyeMode)Enum.Parse(typeof(EyeMode), xr.ReadString());
 				}
 				else if (xr.IsStartElement("sourceLocation"))
 				{

@@ -230,7 +230,7 @@ namespace WallView
 			return q;
 		}
 		/// <summary>
-		/// Inside r*pi/4 the point lies on the sphere; outside it lies on the hyperbola t*t/d, so
+		/// Inside r/sqrt(2) the point lies on the sphere; outside it lies on the hyperbola t*t/d, so
 		/// dragging past the rim still rotates smoothly.
 		/// </summary>
 		public static float ProjectToSphere(float r, PointF p)
@@ -238,11 +238,11 @@ namespace WallView
 			// project a point to the trackball sphere surface
 			double d = Math.Sqrt(p.X*p.X + p.Y*p.Y);
 			double t;
-			// Example: r 0.8 switches at d of about 0.628.
-			if (d < r*Math.PI*0.25) 
+			// Example: r 0.8 switches at d of about 0.566, where both give the same depth.
+			if (d < r*Math.Sqrt(0.5))
 				return (float)Math.Sqrt(r*r - d*d);
 			else {
-				t = r/(Math.PI/2.0);
+				t = r/Math.Sqrt(2.0);
 				return (float)(t*t/d);
 			}
 		}
@@ -311,16 +311,17 @@ namespace WallView
 		public static Point ReadPoint(XmlTextReader xr)
 		{
 			// Reads from a reader positioned on the element start; missing children default to 0
-			// and other children are skipped.
+			// and other children are skipped. ReadString stops on each child's end tag, so the
+			// next Read reaches the following child with or without whitespace between them.
 			int x = 0, y = 0;
 			string s = xr.LocalName;
 			while (xr.Read()) {
-				if (xr.NodeType == XmlNodeType.EndElement && xr.LocalName == s)
+				if (xr.MoveToContent() == XmlNodeType.EndElement && xr.LocalName == s)
 					break;
 				if (xr.IsStartElement("x"))
-					x = XmlConvert.ToInt32(xr.ReadElementString());
+					x = XmlConvert.ToInt32(xr.ReadString());
 				else if (xr.IsStartElement("y"))
-					y = XmlConvert.ToInt32(xr.ReadElementString());
+					y = XmlConvert.ToInt32(xr.ReadString());
 			}
 			// Returns with the reader on the matching end element.
 			return new Point(x, y);
@@ -338,12 +339,12 @@ namespace WallView
 			int width = 0, height = 0;
 			string s = xr.LocalName;
 			while (xr.Read()) {
-				if (xr.NodeType == XmlNodeType.EndElement && xr.LocalName == s)
+				if (xr.MoveToContent() == XmlNodeType.EndElement && xr.LocalName == s)
 					break;
 				if (xr.IsStartElement("width"))
-					width = XmlConvert.ToInt32(xr.ReadElementString());
+					width = XmlConvert.ToInt32(xr.ReadString());
 				else if (xr.IsStartElement("height"))
-					height = XmlConvert.ToInt32(xr.ReadElementString());
+					height = XmlConvert.ToInt32(xr.ReadString());
 			}
 			return new Size(width, height);
 		}
@@ -360,16 +361,16 @@ namespace WallView
 			int top = 0, left = 0, right = 0, bottom = 0;
 			string s = xr.LocalName;
 			while (xr.Read()) {
-				if (xr.NodeType == XmlNodeType.EndElement && xr.LocalName == s)
+				if (xr.MoveToContent() == XmlNodeType.EndElement && xr.LocalName == s)
 					break;
 				if (xr.IsStartElement("left"))
-					left = XmlConvert.ToInt32(xr.ReadElementString());
+					left = XmlConvert.ToInt32(xr.ReadString());
 				else if (xr.IsStartElement("top"))
-					top = XmlConvert.ToInt32(xr.ReadElementString());
+					top = XmlConvert.ToInt32(xr.ReadString());
 				else if (xr.IsStartElement("right"))
-					right = XmlConvert.ToInt32(xr.ReadElementString());
+					right = XmlConvert.ToInt32(xr.ReadString());
 				else if (xr.IsStartElement("bottom"))
-					bottom = XmlConvert.ToInt32(xr.ReadElementString());
+					bottom = XmlConvert.ToInt32(xr.ReadString());
 			}
 			// Stored as edges rather than size, so width and height are derived here.
 			return new Rectangle(left, top, right - left, bottom - top);

@@ -802,7 +802,7 @@ namespace WallView
 						{
 							if (xmlIn.IsStartElement("name"))
 							{
-								this.textBoxTitle.Text = xmlIn.ReadElementString();
+								this.textBoxTitle.Text = xmlIn.ReadString();
 							}
 							else if (xmlIn.IsStartElement("virtualSize"))
 							{
@@ -905,8 +905,9 @@ namespace WallView
 								firstData = false;
 								AddData(ds);
 							}
-							else
+							else if (xmlIn.NodeType == XmlNodeType.Element)
 							{
+								// An end tag, such as that of options, is left to the loop's Read.
 								xmlIn.Skip();
 							}
 						}

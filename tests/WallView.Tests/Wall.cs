@@ -214,8 +214,8 @@ namespace WallView.Tests
 		/// <summary>Opens a data file as Open... does, once it is written.</summary>
 		public void OpenData(string fileName, string xml)
 		{
-			// One element a line, as the program writes it.
-			System.IO.File.WriteAllText(fileName, ("<datacollection>" + xml + "</datacollection>").Replace("><", ">\n<"));
+			// All on one line, with no whitespace between elements.
+			System.IO.File.WriteAllText(fileName, "<datacollection>" + xml + "</datacollection>");
 			Ui(() =>
 			{
 				Main.DataFileName = fileName;
