@@ -108,7 +108,7 @@ namespace WallView
 		
 		/// <summary>
 		/// Non-first instances handle VrmlRoot changes themselves by clearing their root nodes and
-		/// adding one node per shared root; all other reasons go to the base.
+		/// adding each shared root; all other reasons go to the base.
 		/// </summary>
 		protected override void DataChanged(object sender, DataSetEventArgs e)
 		{
@@ -124,7 +124,7 @@ namespace WallView
 				while (nodeEnum.MoveNext()) {
 					try {
 						object oMissing = System.Reflection.Missing.Value;
-						VRMLNode xferNode = cortonaEngine.CreateNode("ImageTexture", "T1");
+						VRMLNode xferNode = (VRMLNode)nodeEnum.Current;
 						cortonaEngine.RootNodes.Add(xferNode, ref oMissing);
 
 					}

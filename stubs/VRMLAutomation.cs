@@ -1,5 +1,5 @@
 // Stand-in for the Cortona VRML viewer's automation interfaces (VRMLAutomation), which can't be
-// had here. It holds only what WallView calls: an engine with its root nodes, and node creation.
+// had here. It holds only what WallView calls: an engine with its root nodes.
 using System;
 using System.Collections;
 
@@ -78,7 +78,6 @@ namespace VRMLAutomation
 	public interface IEngine
 	{
 		VRMLNodesCollection RootNodes { get; }
-		VRMLNode CreateNode(string type, string name);
 	}
 
 	public interface IServiceProvider

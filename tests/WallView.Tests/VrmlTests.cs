@@ -73,7 +73,7 @@ namespace WallView.Tests
 			wall.Ui(() => Wall.Raise(Panel(tiles[0]).axCortona, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)));
 
 			Assert.Same(wall.Ui(() => ((IEngine)Panel(tiles[0]).axCortona.Engine).RootNodes), tiles[0].DataSet.VrmlRoot);
-			Assert.Equal(new[] { "ImageTexture T1", "ImageTexture T1", "ImageTexture T1" }, RootNodes(tiles[1]));
+			Assert.Equal(new[] { "Transform Box1", "Viewpoint", "DirectionalLight" }, RootNodes(tiles[1]));
 		}
 
 		[Fact]
