@@ -235,13 +235,16 @@ namespace WallView
 					ctr.Y -= 30;
 					break;
 			}
-			Font f = new Font(new FontFamily(GenericFontFamilies.Serif), 12);
+			FontFamily ff = new FontFamily(GenericFontFamilies.Serif);
+			Font f = new Font(ff, 12);
 			SizeF sz1 = g.MeasureString(msg1, f);
 			SizeF sz2 = g.MeasureString(msg2, f);
 			PointF pt1 = new PointF(ctr.X - sz1.Width*0.5f, ctr.Y - sz1.Height - 2);
 			PointF pt2 = new PointF(ctr.X - sz2.Width*0.5f, ctr.Y + 2);
 			g.DrawString(msg1, f, Brushes.White, pt1);
 			g.DrawString(msg2, f, Brushes.White, pt2);
+			f.Dispose();
+			ff.Dispose();
 		}
 
 		public void PaintImage(Graphics g)
@@ -446,7 +449,7 @@ namespace WallView
 					DataSet.HomeImage();
 					break;
 
-				case Keys.D:
+				case Keys.D0:
 					ImageMagSet(2.0f);
 					break;
 

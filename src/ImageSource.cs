@@ -39,6 +39,7 @@ namespace WallView
 			set
 			{
 				Clear();
+				readThread = null;
 				fileName = value;
 				state = ImageSourceState.SourceButNoData;
 			}
@@ -186,7 +187,7 @@ namespace WallView
 					byte* dstPtr = (byte*)dstBits.Scan0.ToPointer();
 					for (int i = 0; i < n; i++)
 					{
-						dstPtr[i] = 0xff;
+						dstPtr[i] = 0;
 					}
 				}
 				break;
@@ -420,9 +421,9 @@ namespace WallView
 		}
 
 		/// <summary>
-		/// The first call starts the read thread. If the source is already Ready, no callback will
-		/// come from the thread, so waiting panels are notified here. Both this check and
-		/// SendCallback hold the same lock, so each waiting panel gets Ready once.
+		/// The first call for a file name starts the read thread. If the source is already Ready,
+		/// no callback will come from the thread, so waiting panels are notified here. Both this
+		/// check and SendCallback hold the same lock, so each waiting panel gets Ready once.
 		/// </summary>
 		public void ReadImage(ImagePanel callbackPanel)
 		{

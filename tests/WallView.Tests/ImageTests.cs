@@ -156,7 +156,7 @@ namespace WallView.Tests
 			Key(tile, Keys.F);
 			Assert.Equal(Math.Log(home) - 0.1, ds.ImageMagExponent, 4);
 
-			Key(tile, Keys.D);
+			Key(tile, Keys.D0);
 			Assert.Equal(2f, ds.ImageMag);
 			Key(tile, Keys.D3);
 			Assert.Equal(0.25f, ds.ImageMag);
