@@ -56,8 +56,7 @@ namespace WallView
     public DataConfig( DataSet ds )
     {
 			InitializeComponent();
-			// This must be assigned before EnableControls runs, because EnableControls reads
-			// dataSet.Mode. ds must not be null, since every field below dereferences it.
+			// ds must not be null, since every field below dereferences it.
 			dataSet = ds;
 
 			// Now initialize the form values
@@ -518,11 +517,8 @@ namespace WallView
      */
     private void EnableControls()
     {
-      // This uses the stored mode, not the selected tab. The layout therefore changes only when
-      // the data set already holds Image mode.
-      TileMode mode = dataSet.Mode;
-
-      if( mode == TileMode.Image )
+      // The Image tab is page 0, as in buttonOK_Click.
+      if( this.tabControlDataFile.SelectedIndex == 0 )
       {
         if( checkBoxRegistered.Checked )
         {
