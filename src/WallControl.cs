@@ -20,6 +20,8 @@ namespace WallView
 		// globals
 		public static WallControl MainControl = null;
 		public static string[] Args = null;
+		// Under Mono, whose TcpChannel can't be secured, the remoting channels are registered unsecured.
+		private static readonly bool OnMono = Type.GetType("Mono.Runtime") != null;
         private System.Windows.Forms.OpenFileDialog openFileDialogConfig;
         private System.Windows.Forms.SaveFileDialog saveFileDialogConfig;
         private System.Windows.Forms.OpenFileDialog openFileDialogData;
@@ -90,8 +92,7 @@ namespace WallView
 			channelProps["port"] = 22898;
 			channelProps["bindTo"] = "127.0.0.1";
 			TcpChannel chan = new TcpChannel(channelProps, null, null);
-			// Mono's TcpChannel can't be secured, so there it is registered unsecured.
-			ChannelServices.RegisterChannel(chan, Type.GetType("Mono.Runtime") == null);
+			ChannelServices.RegisterChannel(chan, !OnMono);
 			// A singleton means every forwarded launch reaches the same WallProxy instance.
 			RemotingConfiguration.RegisterWellKnownServiceType(typeof(WallProxy), "WallView", WellKnownObjectMode.Singleton);
 		}
@@ -599,12 +600,12 @@ namespace WallView
 			System.Diagnostics.Process[] running = System.Diagnostics.Process.GetProcessesByName(current.ProcessName);
 			// Mono names other copies after the runtime (mono-sgen), so there a running copy is
 			// found by the remoting port that it listens on.
-			if (running.Length > 1 || (Type.GetType("Mono.Runtime") != null && Array.Exists(
+			if (running.Length > 1 || (OnMono && Array.Exists(
 				IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(), ep => ep.Port == 22898)))
 			{
 				// found an instance, call it via remoting
 				TcpChannel chan = new TcpChannel();
-				ChannelServices.RegisterChannel(chan, Type.GetType("Mono.Runtime") == null);
+				ChannelServices.RegisterChannel(chan, !OnMono);
 				// This URI must match the port and object name the constructor registers, or the
 				// second launch cannot reach the running copy.
 				WallProxy remote = (WallProxy)Activator.GetObject(typeof(WallProxy), "tcp://127.0.0.1:22898/WallView");

@@ -102,7 +102,7 @@ namespace AxCortonaVRMLClientLibrary
 				if (t[0] == '#' || t[0] == '"')
 					continue;
 				if (depth == 0 && t == "{" && type != null)
-					engine.RootNodes.Add(engine.CreateNode(type, def == "DEF" ? name : ""), ref missing);
+					engine.RootNodes.Add(new VRMLNode(type, def == "DEF" ? name : ""), ref missing);
 				if (t == "{" || t == "[")
 					depth++;
 				else if (t == "}" || t == "]")
@@ -146,11 +146,6 @@ namespace AxCortonaVRMLClientLibrary
 			public VRMLNodesCollection RootNodes
 			{
 				get { return rootNodes; }
-			}
-
-			public VRMLNode CreateNode(string type, string name)
-			{
-				return new VRMLNode(type, name);
 			}
 		}
 	}
