@@ -34,10 +34,6 @@ namespace WallView
 			//
 			InitializeComponent();
 
-            // This value is overwritten by ds just below.
-            Rectangle ss = Screen.PrimaryScreen.Bounds;  // primary screen size
-            displaySize = ss.Size;
-
             // init data
             displaySize = ds;
 

@@ -104,7 +104,7 @@ namespace WallView
  private static int RoundDown ( int x, int r)
  {
   // Floor rounds negative values toward minus infinity, e.g. RoundDown(-5, 4) is -8, not -4.
-  return ( (int)Math.Floor((double)x/(double)r) * r );
+  return ( (int)Math.Floor((double)x/r) * r );
  }
 
  //
@@ -140,7 +140,7 @@ namespace WallView
  {
   // Scales a screen coordinate into image space, e.g. x 100 on a 400-wide scaled image of a
   // 1600-wide source maps to 400.
-  return (float)spanY * (float)x / spanX;
+  return (float)spanY * x / spanX;
  }
  
  // calculate the source rectangle in the image that a patch at this offset shows.

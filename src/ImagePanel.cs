@@ -153,8 +153,8 @@ namespace WallView
 					// leave the original ImageMagExponent alone.
 
 					VirtualDisplay vd = GetTile().VirtualDisplay;
-					float outAspect = (float)vd.Height / (float)vd.Width;
-					float inAspect = (float)imageSrc.Height / (float)imageSrc.Width;
+					float outAspect = (float)vd.Height / vd.Width;
+					float inAspect = (float)imageSrc.Height / imageSrc.Width;
 					if (outAspect > inAspect)
 					{
 						DataSet.ImageHomeMag = (float)vd.Width / imageSrc.Width;
@@ -419,7 +419,7 @@ namespace WallView
 				{
 					// Dragging up by the full panel height adds 4 to the exponent saved at mouse
 					// down. Example: panel 400 high, drag up 100, adds 1.0.
-					float y = (float)(downY - e.Y) / (float)Size.Height;
+					float y = (float)(downY - e.Y) / Size.Height;
 					y *= 4.0f;
 					y += downMag;
 					ImageMag(y);
@@ -430,7 +430,7 @@ namespace WallView
 
 		private void ImagePanel_MouseUp(object sender, MouseEventArgs e)
 		{
-			downButton = 0;
+			downButton = MouseButtons.None;
 			downMag = 0.0f;
 		}
 

@@ -546,10 +546,10 @@ namespace WallView
 		/// </summary>
 		static int[] GenerateMapping(int dstLen, float srcBase, float srcLen, int srcMin, int srcMax)
 		{
-			int[] seq = new int[checked((uint)dstLen)];
+			int[] seq = new int[dstLen];
 			for (int i = 0; i < dstLen; i++)
 			{
-				seq[i] = (int)Math.Round((srcBase + i*srcLen/dstLen));
+				seq[i] = (int)Math.Round(srcBase + i*srcLen/dstLen);
 				if (seq[i] < srcMin || seq[i] >= srcMax)
 				{
 					seq[i] = -1;

@@ -219,7 +219,7 @@ namespace WallView
 				quatNormCount = 0;
 				// Float error drifts the product off unit length; renormalizing once per 98 calls
 				// keeps Rotation(quaternion) a pure rotation.
-				float mag = (float)Math.Sqrt((double)(q[0]*q[0] + q[1]*q[1] + q[2]*q[2] + q[3]*q[3]));
+				float mag = (float)Math.Sqrt(q[0]*q[0] + q[1]*q[1] + q[2]*q[2] + q[3]*q[3]);
 				q[0] = q[0]/mag;
 				q[1] = q[1]/mag;
 				q[2] = q[2]/mag;

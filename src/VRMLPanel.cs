@@ -116,10 +116,8 @@ namespace WallView
 
 				VRMLAutomation.IEngine cortonaEngine = this.Engine;
 				cortonaEngine.RootNodes.Clear();
-				int n = cortonaEngine.RootNodes.Count;
 
 				VRMLAutomation.VRMLNodesCollection vrmlRoot = this.DataSet.VrmlRoot;
-				int n2 = vrmlRoot.Count;
 				IEnumerator nodeEnum = vrmlRoot.GetEnumerator();
 				while (nodeEnum.MoveNext()) {
 					try {
@@ -139,7 +137,6 @@ namespace WallView
 		}
 		private void axCortona_OnSceneLoaded(object sender, AxCortonaVRMLClientLibrary._CortonaEvents_OnSceneLoadedEvent e)
 		{
-			bool success = e.success;
 		}
 
 		/// <summary>
