@@ -42,7 +42,7 @@ namespace WallView
 		private System.Windows.Forms.Label labelImageX;
 		private System.Windows.Forms.Label labelImageY;
 		private System.Windows.Forms.TextBox textBoxImageOffsetY;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label labelName;
 		private System.Windows.Forms.TextBox textBoxName;
     private System.Windows.Forms.CheckBox checkBoxRegistered;
 		/// <summary>
@@ -155,7 +155,7 @@ namespace WallView
 			this.buttonOK = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
 			this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
-			this.label1 = new System.Windows.Forms.Label();
+			this.labelName = new System.Windows.Forms.Label();
 			this.textBoxName = new System.Windows.Forms.TextBox();
 			this.checkBoxRegistered = new System.Windows.Forms.CheckBox();
 			this.tabControlDataFile.SuspendLayout();
@@ -461,14 +461,14 @@ namespace WallView
 			// 
 			this.openFileDialog.Title = "Data File";
 			// 
-			// label1
+			// labelName
 			// 
-			this.label1.Location = new System.Drawing.Point(16, 8);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(40, 20);
-			this.label1.TabIndex = 3;
-			this.label1.Text = "Title:";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.labelName.Location = new System.Drawing.Point(16, 8);
+			this.labelName.Name = "labelName";
+			this.labelName.Size = new System.Drawing.Size(40, 20);
+			this.labelName.TabIndex = 3;
+			this.labelName.Text = "Title:";
+			this.labelName.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// textBoxName
 			// 
@@ -496,7 +496,7 @@ namespace WallView
 			this.ClientSize = new System.Drawing.Size(528, 262);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 																															this.textBoxName,
-																															this.label1,
+																															this.labelName,
 																															this.buttonCancel,
 																															this.buttonOK,
 																															this.tabControlDataFile});

@@ -9,11 +9,11 @@ namespace WallView
     {
         public const float MinMag = 0.01F;
 
-        private DataSetEventHandler h;
+        private DataSetEventHandler changedHandlers;
 
         /// <summary>
         /// Custom add/remove accessors so subscription is serialized with the Synchronized
-        /// attribute; FireChanged reads h without the lock.
+        /// attribute; FireChanged reads changedHandlers without the lock.
         /// </summary>
         public event DataSetEventHandler Changed
         {
@@ -24,12 +24,12 @@ namespace WallView
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add
             {
-                h += value;
+                changedHandlers += value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove
             {
-                h -= value;
+                changedHandlers -= value;
             }
         }
 
@@ -511,12 +511,12 @@ namespace WallView
         public void FireChanged(Tile tile)
         {
             // Handlers run on the caller's thread, and the event args default to reason Changed.
-            if (h != null) h(this, new DataSetEventArgs(tile));
+            if (changedHandlers != null) changedHandlers(this, new DataSetEventArgs(tile));
         }
 
         public void FireChanged(Tile tile, DataSetReason r)
         {
-            if (h != null) h(this, new DataSetEventArgs(tile, r));
+            if (changedHandlers != null) changedHandlers(this, new DataSetEventArgs(tile, r));
         }
     }
 }
